@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class RankIcons : HyperCasual.SingletonMonoBehaviour<RankIcons>
+{
+    [SerializeField] Sprite[] rankIcons;
+
+    public Sprite GetImageFromIdx(int rank)
+    {
+        return rankIcons[Mathf.Clamp(rank, 0, rankIcons.Length-1)];
+    }
+}
