@@ -1,5 +1,6 @@
 using HyperCasual;
 using HyperCasual.User;
+using AchievementSystem = HyperCasual.User.AchievementSystem;
 using BeltaRix.ui;
 using UnityEngine;
 

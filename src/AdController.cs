@@ -5,7 +5,6 @@ using HyperCasual.Ads;
 using HyperCasual.User;
 using BeltaRix;
 using BeltaRix.ad;
-using BeltaRix.base_;
 using BeltaRix.eval;
 using BeltaRix.i18n;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using DG.Tweening;
 using HyperCasual;
-using BeltaRix.storage;
 using UniRx;
 using UnityEngine;
 

@@ -1,7 +1,5 @@
-using Facebook.Unity;
 using HyperCasual;
 using UnityEngine;
-using UnityEngine.Playables;
 
 public class DebugController : MonoBehaviour
 {

@@ -47,7 +47,7 @@ public class ParticleForPool : MonoBehaviour
         }
     }
 
-    public void Play(float deleteTime, ComponentPool<ParticleForPool> pool, Transform target)
+    public void Play(float duration, ComponentPool<ParticleForPool> pool, Transform target = null)
     {
         if (particles[0] == null)
         {
@@ -55,7 +55,7 @@ public class ParticleForPool : MonoBehaviour
         }
 
         time = 0;
-        this.deleteTime = deleteTime;
+        this.deleteTime = duration;
         this.pool = pool;
         this.target = target;
         foreach (ParticleSystem particle in particles)

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using HyperCasual;
-using HyperCasual.Runner;
 using HyperCasual.Storages;
 using HyperCasual.StageSystem;
 using HyperCasual.User;

@@ -4,7 +4,6 @@ using HyperCasual.Storages;
 using HyperCasual.Vibration;
 using UniRx;
 using UnityEngine;
-using HyperCasual.Timeline;
 using Random = UnityEngine.Random;
 
 public class SettingManager : SingletonMonoBehaviour<SettingManager>

@@ -2,7 +2,6 @@ using HyperCasual;
 using UnityEngine;
 using UniRx;
 using UnityEngine.UI;
-using HyperCasual.Font;
 using HyperCasual.Storages;
 
 public class SettingUI : MonoBehaviour 

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
 using HyperCasual.User;
+using AchievementSystem = HyperCasual.User.AchievementSystem;
 using System.Linq;
 
 using UniRx;

@@ -6,6 +6,8 @@ using DG.Tweening.Plugins.Options;
 using HyperCasual;
 using HyperCasual.User;
 using HyperCasual.User.AchievementSystem;
+using Achievement = HyperCasual.User.AchievementSystem.Achievement;
+using AchievementManager = HyperCasual.User.AchievementSystem.AchievementManager;
 using BeltaRix;
 using BeltaRix.i18n;
 using BeltaRix.tournament;
@@ -35,11 +37,11 @@ public class SnowballAchievement : SingletonMonoBehaviour<SnowballAchievement>
         achievementManager = AchievementManager.Get("__Default");
 
         ScoreManager score = SingletonMonoBehaviour<ScoreManager>.Instance;
-        SkinGroup skins = SettingsObject<SkinManager>.Instance.GetSkinGroup("Character");
+        SkinGroup skins = SettingsObject<HyperCasual.User.SkinManager>.Instance.GetSkinGroup("Character");
 
         Action<string, Achievement> action = (string name, Achievement ac) => {
             Skin skin = skins.Skins.Find(a => a.Name == name);
-            SettingsObject<SkinManager>.Instance.TryConnectAchievementAndSkin(skin, ac);
+            SettingsObject<HyperCasual.User.SkinManager>.Instance.TryConnectAchievementAndSkin(skin, ac);
         };
 
         var userData = SettingsObject<UserDataManager>.Instance;

@@ -1,4 +1,3 @@
-using HyperCasual.Runner;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

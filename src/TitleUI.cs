@@ -4,7 +4,6 @@ using BeltaRix.tournament;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using HyperCasual.Core;
 using UniRx;
 using System;
 using HyperCasual.User;

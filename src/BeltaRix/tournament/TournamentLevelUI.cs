@@ -12,7 +12,6 @@ using DG.Tweening;
 using HyperCasual;
 using HyperCasual.User;
 using BeltaRix.i18n;
-using NLogic;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;

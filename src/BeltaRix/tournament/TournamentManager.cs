@@ -4,7 +4,6 @@
  */
 using HyperCasual;
 using HyperCasual.User;
-using NLogic;
 using UnityEngine;
 using UnityEngine.Serialization;
 

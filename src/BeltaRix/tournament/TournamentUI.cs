@@ -12,11 +12,9 @@ using HyperCasual;
 using HyperCasual.Ads;
 using HyperCasual.User;
 using BeltaRix.i18n;
-using NLogic;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using Avatar = HyperCasual.User.Avatar;
 using Random = UnityEngine.Random;
 
 namespace BeltaRix.tournament

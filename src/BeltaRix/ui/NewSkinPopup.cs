@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using HyperCasual.Core;
 using HyperCasual;
 using HyperCasual.User;
 using UniRx;

@@ -10,7 +10,6 @@ using DG.Tweening;
 using HyperCasual;
 using HyperCasual.Ads;
 using HyperCasual.User;
-using NLogic;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

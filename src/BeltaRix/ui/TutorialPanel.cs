@@ -6,7 +6,6 @@
 using DG.Tweening;
 using HyperCasual;
 using HyperCasual.User;
-using NLogic;
 using UnityEngine;
 
 namespace BeltaRix.ui

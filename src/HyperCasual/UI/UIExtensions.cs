@@ -1,0 +1,67 @@
+/*
+ * RectTransform helpers: size from the rect, which edge the pivot sits on, and sizeDelta setters.
+ */
+using UnityEngine;
+
+namespace HyperCasual.UI
+{
+    public static class UIExtensions
+    {
+        public enum HorizontalEdge
+        {
+            Left,
+            Center,
+            Right
+        }
+
+        public enum VerticalEdge
+        {
+            Bottom,
+            Middle,
+            Top
+        }
+
+        public static Vector2 GetSize(this RectTransform transform)
+        {
+            return transform.rect.size;
+        }
+
+        public static float GetWidth(this RectTransform transform)
+        {
+            return transform.rect.width;
+        }
+
+        public static float GetHeight(this RectTransform transform)
+        {
+            return transform.rect.height;
+        }
+
+        /// <summary>
+        /// Left for a pivot x of 0, Right for 1, Center otherwise.
+        /// </summary>
+        public static HorizontalEdge GetHorizontalPivot(this RectTransform transform)
+        {
+            var x = transform.pivot.x;
+            return x == 0f ? HorizontalEdge.Left : x == 1f ? HorizontalEdge.Right : HorizontalEdge.Center;
+        }
+
+        /// <summary>
+        /// Bottom for a pivot y of 0, Top for 1, Middle otherwise.
+        /// </summary>
+        public static VerticalEdge GetVerticalPivot(this RectTransform transform)
+        {
+            var y = transform.pivot.y;
+            return y == 0f ? VerticalEdge.Bottom : y == 1f ? VerticalEdge.Top : VerticalEdge.Middle;
+        }
+
+        public static void SetDeltaWidth(this RectTransform transform, float width)
+        {
+            transform.sizeDelta = new Vector2(width, transform.sizeDelta.y);
+        }
+
+        public static void SetDeltaHeight(this RectTransform transform, float height)
+        {
+            transform.sizeDelta = new Vector2(transform.sizeDelta.x, height);
+        }
+    }
+}
