@@ -190,6 +190,15 @@ namespace UnityEngine.UI
 
         public virtual void CalculateLayoutInputHorizontal() { }
         public abstract void CalculateLayoutInputVertical();
+
+        /// <summary>The engine rebuilds layouts before a frame is drawn.</summary>
+        void LateUpdate()
+        {
+            CalculateLayoutInputHorizontal();
+            CalculateLayoutInputVertical();
+            SetLayoutHorizontal();
+            SetLayoutVertical();
+        }
         public abstract void SetLayoutHorizontal();
         public abstract void SetLayoutVertical();
     }
