@@ -30,8 +30,7 @@ public static class Program
         int i = Array.IndexOf(args, "--data");
         Application.persistentDataPath = System.IO.Path.GetFullPath(i >= 0 && i + 1 < args.Length ? args[i + 1] : "data");
         Directory.CreateDirectory(Application.persistentDataPath);
-        SceneBuilder.Build();
-        for (int f = 0; f < 250 && !StateManager.Instance.NowStateIs(StateManager.Title); f++) EngineHost.Frame();
+        Boot();
         Console.WriteLine("> ready (type commands; 'show' prints the screen)");
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -45,6 +44,13 @@ public static class Program
         }
         PlayerPrefs.Save();
         return 0;
+    }
+
+    /// <summary>Loads the scene and plays until the title shows (or five seconds pass).</summary>
+    public static void Boot()
+    {
+        SceneBuilder.Build();
+        for (int f = 0; f < 250 && !StateManager.Instance.NowStateIs(StateManager.Title); f++) EngineHost.Frame();
     }
 
     public static void Execute(string line)
@@ -121,9 +127,7 @@ public static class Program
     public static string Screenshot()
     {
         var sb = new StringBuilder();
-        var states = typeof(StateManager).GetFields().Where(f => f.FieldType == typeof(StateManager.State))
-            .Select(f => (StateManager.State)f.GetValue(null));
-        sb.AppendLine("[screen] state: " + states.FirstOrDefault(s => StateManager.Instance.NowStateIs(s))?.Name);
+        sb.AppendLine("[screen] state: " + State);
         var player = SingletonMonoBehaviour<GameRuleController>.Instance.Player;
         var model = player.GetComponentInChildren<Model>();
         sb.AppendLine($"[screen] player: {player.PlayerName} skin={model?.name} life={player.LifeCount} position={player.transform.position}");
@@ -133,6 +137,9 @@ public static class Program
         sb.Append("[screen] buttons: " + string.Join(", ", buttons));
         return sb.ToString();
     }
+
+    public static string State => typeof(StateManager).GetFields().Where(f => f.FieldType == typeof(StateManager.State))
+        .Select(f => (StateManager.State)f.GetValue(null)).FirstOrDefault(s => StateManager.Instance.NowStateIs(s))?.Name;
 
     static string Path(Transform t) => t.parent == null || t.parent.name == "Canvas" ? t.name : Path(t.parent) + "/" + t.name;
 }
