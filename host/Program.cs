@@ -117,8 +117,14 @@ public static class Program
 
     static Vector2 Point(string x, string y) => new Vector2(float.Parse(x), float.Parse(y ?? "0"));
 
+    /// <summary>The active object of that name; NAME#N is the N-th of several with one name.</summary>
     static GameObject Find(string name)
-        => GameObject.Find(name ?? "") ?? throw new Exception("nothing named " + name + " on screen");
+    {
+        var parts = (name ?? "").Split('#');
+        int n = parts.Length > 1 ? int.Parse(parts[1]) : 1;
+        return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == parts[0]).Skip(n - 1).FirstOrDefault()
+            ?? throw new Exception("nothing named " + name + " on screen");
+    }
 
     static bool Send<T>(GameObject target, Action<T, PointerEventData> action) where T : IEventSystemHandler
         => ExecuteEvents.Execute<T>(target, new PointerEventData { pointerPress = target }, (h, e) => action(h, (PointerEventData)e));
@@ -131,8 +137,14 @@ public static class Program
         var player = SingletonMonoBehaviour<GameRuleController>.Instance.Player;
         var model = player.GetComponentInChildren<Model>();
         sb.AppendLine($"[screen] player: {player.PlayerName} skin={model?.name} life={player.LifeCount} position={player.transform.position}");
+        foreach (var enemy in SingletonMonoBehaviour<GameRuleController>.Instance.ActiveEnemies.Where(e => e.gameObject.activeInHierarchy))
+            sb.AppendLine($"[screen] opponent: {enemy.PlayerName} at {enemy.transform.position} ball={enemy.heldBall?.Size:0.0}");
         foreach (var t in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => !string.IsNullOrEmpty(t.text)))
             sb.AppendLine($"[screen] text {Path(t.transform)}: {t.text}");
+        foreach (var image in UnityEngine.Object.FindObjectsOfType<Image>().Where(i => i.sprite != null))
+            sb.AppendLine($"[screen] image {Path(image.transform)}: {image.sprite.name}");
+        foreach (var audio in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.mute))
+            sb.AppendLine($"[screen] muted: {audio.name}");
         var buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable).Select(b => b.name);
         sb.Append("[screen] buttons: " + string.Join(", ", buttons));
         return sb.ToString();

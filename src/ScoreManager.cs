@@ -101,7 +101,7 @@ public class ScoreManager : SingletonMonoBehaviour<ScoreManager>
 
         RPExp.Value = store.GetInt(Keys.exp);
         RPRank.Value = store.GetInt(Keys.rank);
-        BestOrder = store.GetInt(Keys.bestOrder);
+        BestOrder = store.GetInt(Keys.bestOrder, int.MaxValue);
         RPTopCount.Value = store.GetInt(Keys.topCount);
         RPTotalKillCount.Value = store.GetInt(Keys.totalKill);
         RPMaxSnowballSizeRate.Value = store.GetFloat(Keys.ballSizeRate);
@@ -289,7 +289,7 @@ public class ScoreManager : SingletonMonoBehaviour<ScoreManager>
         store.Set(Keys.rank, Rank);
         if (BestOrder > playerOrder)
         {
-            store.Set(Keys.bestOrder, playerOrder);
+            store.Set(Keys.bestOrder, BestOrder = playerOrder);
         }
         store.Set(Keys.topCount, TopCount);
         store.Set(Keys.totalKill, TotalKillCount);

@@ -36,4 +36,80 @@ public class JobTests
             Assert.Equal("Alice", KeyValueStore.Get("DefaultKVS").Get<string>("PlayerName"));
         }, data);
     }
+
+    [Fact]
+    public void PlayAMatch() => Isolated.Run(() =>
+    {
+        Play.Start();
+        Play.Do("tap StartButton");
+        Assert.Contains("TutorialPanel/Text", Play.Screen);
+        Play.Do("tap OkButton", "wait 2.5");
+        Assert.Equal("Matching", Play.State);
+        Assert.Equal(SceneBuilder.EnemyCount + 1, Play.Screen.Split("加入游戏").Length - 1);
+        Assert.True(Play.Until(() => Play.State == "CountDown", 5));
+        Assert.Contains("ReadyText", Play.Screen);
+        Assert.True(Play.Until(() => Play.State == "Game", 3));
+        var enemy = Play.Rules.ActiveEnemies[0];
+        var enemyStart = enemy.transform.position;
+        var start = Play.Player.transform.position;
+        Play.Do("press 540 900", "move 700 1000", "wait 1.5");
+        var ball = Play.Player.heldBall;
+        Assert.True(Vector3.Distance(start, Play.Player.transform.position) > 2, "swipe steers");
+        Assert.True(ball.Size > 0.6f, "the snowball grows while rolling");
+        Play.Do("release", "wait 0.5");
+        Assert.Null(ball.HolderAnchor);
+        Assert.Contains("GameAudioManager_playShootAudio", Play.Log);
+        Assert.NotEqual(enemyStart, enemy.transform.position);
+        Play.Do("wait 20");
+        Assert.True(FieldManager.Instance.currentField.transform.localScale.x < 0.9f, "the field shrinks");
+        Assert.Contains("InGameUI_OnKillHappen", Play.Log);
+    });
+
+    [Fact]
+    public void LoseWhenFallingWithNoLife() => Isolated.Run(() =>
+    {
+        Play.Start();
+        Play.StartMatch();
+        Play.Player.LifeCount = 0;
+        Play.Player.freeRevivalItem = false;
+        Play.LoseMatch();
+        var screen = Play.Screen;
+        Assert.Contains("OrderHeaderText: 第", screen);
+        Assert.Contains("ExpText: 经验: +", screen);
+        Assert.Contains("KillCount: 击杀: 0", screen);
+        var store = KeyValueStore.Get("DefaultKVS");
+        Assert.Equal(ScoreManager.Instance.currentExp, store.GetInt("Exp"));
+        Assert.Equal(ScoreManager.Instance.playerOrder, store.GetInt("BestOrder"));
+        Assert.Equal(1, HyperCasual.User.UserDataManager.Instance.GetTotalGames());
+        Assert.Equal(1, ScoreManager.Instance.continuousFailTimes);
+    });
+
+    [Fact]
+    public void WinAsLastPlayerStanding() => Isolated.Run(() =>
+    {
+        Play.Start();
+        Play.StartMatch();
+        Play.KnockOutOpponents();
+        Assert.True(GameObject.Find("Crown") != null);
+        Assert.Contains("SuccessHeader", Play.Screen);
+        Assert.True(Play.Until(() => Play.State == "Result", 4));
+        Play.Do("wait 0.1");
+        Assert.Contains("OrderHeaderText: 第1名", Play.Screen);
+        Assert.Equal(1, HyperCasual.User.UserDataManager.Instance.GetTotalWin());
+        Assert.Equal(1, KeyValueStore.Get("DefaultKVS").GetInt("orderCount"));
+    });
+
+    [Fact]
+    public void RescueLiftsThePlayerBack() => Isolated.Run(() =>
+    {
+        Play.Start();
+        Play.StartMatch();
+        Assert.Equal(1, Play.Player.LifeCount);
+        Assert.True(Play.RunNorthUntil(() => Play.Player.LifeCount == 0, 10), "the player did not fall");
+        Assert.True(GameObject.Find("RescueArm") != null);
+        Assert.Contains("新手礼物", Play.Screen);
+        Play.Do("wait 3");
+        Assert.Equal("Game", Play.State);
+        Assert.True(Play.Player.transform.position.y > -0.5f && !Play.Player.isDead);
+    });
 }
