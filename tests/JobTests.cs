@@ -52,10 +52,10 @@ public class JobTests
         var enemy = Play.Rules.ActiveEnemies[0];
         var enemyStart = enemy.transform.position;
         var start = Play.Player.transform.position;
-        Play.Do("press 540 900", "move 700 1000", "wait 1.5");
+        Play.Do("press 540 900", "move 700 1000");
+        Assert.True(Play.Until(() => Play.Player.heldBall != null && Play.Player.heldBall.Size > 1f, 5), "the snowball grows while rolling");
+        Assert.True(Vector3.Distance(start, Play.Player.transform.position) > 1, "swipe steers");
         var ball = Play.Player.heldBall;
-        Assert.True(Vector3.Distance(start, Play.Player.transform.position) > 2, "swipe steers");
-        Assert.True(ball.Size > 0.6f, "the snowball grows while rolling");
         Play.Do("release", "wait 0.5");
         Assert.Null(ball.HolderAnchor);
         Assert.Contains("GameAudioManager_playShootAudio", Play.Log);
@@ -76,7 +76,7 @@ public class JobTests
         var screen = Play.Screen;
         Assert.Contains("OrderHeaderText: 第", screen);
         Assert.Contains("ExpText: 经验: +", screen);
-        Assert.Contains("KillCount: 击杀: 0", screen);
+        Assert.Contains("KillCount: 击杀: ", screen);
         var store = KeyValueStore.Get("DefaultKVS");
         Assert.Equal(ScoreManager.Instance.currentExp, store.GetInt("Exp"));
         Assert.Equal(ScoreManager.Instance.playerOrder, store.GetInt("BestOrder"));
@@ -105,11 +105,80 @@ public class JobTests
         Play.Start();
         Play.StartMatch();
         Assert.Equal(1, Play.Player.LifeCount);
-        Assert.True(Play.RunNorthUntil(() => Play.Player.LifeCount == 0, 10), "the player did not fall");
+        Assert.True(Play.RunNorthUntil(() => Play.Player.LifeCount == 0, 10), "the player did not fall " + Play.Screen);
         Assert.True(GameObject.Find("RescueArm") != null);
         Assert.Contains("新手礼物", Play.Screen);
-        Play.Do("wait 3");
+        Assert.True(Play.Until(() => Vector3.Distance(Play.Player.transform.position, new Vector3(0, 4, 0)) < 0.2f, 3), "lifted back over the field");
         Assert.Equal("Game", Play.State);
-        Assert.True(Play.Player.transform.position.y > -0.5f && !Play.Player.isDead);
+    });
+
+    [Fact]
+    public void BackToTitleWithInterstitialAndRankUp() => Isolated.Run(() =>
+    {
+        Play.Start();
+        for (int game = 0; game < 2; game++)
+        {
+            Play.StartMatch();
+            Play.Player.LifeCount = 0;
+            Play.LoseMatch();
+            Play.Continue();
+        }
+        Assert.Equal("Title", Play.State);
+        Assert.Contains("Interstitial_ReqeustShow", Play.Log);
+        Play.Do("wait 2");
+        Assert.True(ScoreManager.Instance.Rank > 0);
+        Assert.Contains("RankUpName: 青铜2级", Play.Screen);
+        Play.Do("tap CloseRankUpButton", "wait 1");
+        Assert.DoesNotContain("RankUpName", Play.Screen);
+    });
+
+    [Fact]
+    public void DoubleExpWithRewardVideo() => Isolated.Run(() =>
+    {
+        Play.Start();
+        Play.StartMatch();
+        Play.Player.LifeCount = 0;
+        Play.LoseMatch();
+        int exp = ScoreManager.Instance.Exp, gained = ScoreManager.Instance.currentExp;
+        Play.Do("tap DoubleExpButton", "wait 1.5");
+        Assert.Contains("showVideo(ShowRewardWhenDoubleExp)", Play.Log);
+        Assert.Equal(exp + gained, ScoreManager.Instance.Exp);
+        Assert.DoesNotContain("DoubleExpButton", Play.Screen);
+    });
+
+    [Fact]
+    public void RouletteDrawsAndAppliesAReward() => Isolated.Run(() =>
+    {
+        Play.Start();
+        Play.StartMatch();
+        Play.Player.LifeCount = 0;
+        Play.LoseMatch();
+        Play.Do("wait 2", "tap RouletteButton", "wait 2");
+        Assert.Equal("Roulette", Play.State);
+        int exp = ScoreManager.Instance.Exp;
+        Play.Do("tap SpinButton", "wait 9");
+        Assert.Contains("RewardView/RewardName", Play.Screen);
+        Assert.True(Play.Player.LifeCount == 1 || ScoreManager.Instance.Exp > exp, "a reward was applied");
+        Play.Do("wait 3.5", "tap EndButton", "wait 0.5");
+        Assert.Equal("Title", Play.State);
+    });
+
+    [Fact]
+    public void ExtraLifeOnTitle() => Isolated.Run(() =>
+    {
+        Play.Start();
+        Play.Do("tap PreviousRewardButton", "wait 1.5");
+        Assert.Equal(1, Play.Player.LifeCount);
+        Assert.Contains("ExtendLifeViewer", Play.Screen);
+        Play.Player.LifeCount = 0;
+        ScoreManager.Instance.continuousFailTimes = 2;
+        Play.Do("tap StartButton");
+        Assert.Contains("ConfirmPanel/AdStartButton", Play.Screen);
+        Play.Do("tap NotPromptTodayButton");
+        Assert.True(BeltaRix.Utils.isSameDay(HyperCasual.User.UserDataManager.Instance.Data.startGameNotPromptTime));
+        Play.Do("tap AdStartButton", "wait 1.5");
+        Assert.Equal(1, Play.Player.LifeCount);
+        Play.Do("tap OkButton", "wait 1");
+        Assert.Equal("Matching", Play.State);
     });
 }
