@@ -145,7 +145,12 @@ public static class Program
             sb.AppendLine($"[screen] image {Path(image.transform)}: {image.sprite.name}");
         foreach (var audio in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.mute))
             sb.AppendLine($"[screen] muted: {audio.name}");
-        var buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable).Select(b => b.name);
+        foreach (var shown in UnityEngine.Object.FindObjectsOfType<Model>().Where(m => m.transform.parent != null && (m.transform.parent.name.EndsWith("Holder") || m.transform.parent.name.EndsWith("Viewer") || m.transform.parent.name.EndsWith("Container"))))
+            sb.AppendLine($"[screen] model {Path(shown.transform.parent)}: {shown.name}");
+        foreach (var snap in UnityEngine.Object.FindObjectsOfType<ScrollSnap>().Where(s => s.content.childCount > s.hIndex))
+            sb.AppendLine($"[screen] {snap.name} shows: {snap.content.GetChild(snap.hIndex).GetComponentInChildren<Model>()?.name}");
+        var buttons = UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable).GroupBy(b => b.name)
+            .Select(g => g.Count() > 1 ? g.Key + " x" + g.Count() : g.Key);
         sb.Append("[screen] buttons: " + string.Join(", ", buttons));
         return sb.ToString();
     }

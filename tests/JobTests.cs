@@ -181,4 +181,101 @@ public class JobTests
         Play.Do("tap OkButton", "wait 1");
         Assert.Equal("Matching", Play.State);
     });
+
+    [Fact]
+    public void SkinsSelectTryAndKeep()
+    {
+        var data = Isolated.NewDataFolder();
+        Isolated.Run(() =>
+        {
+            Play.Start();
+            Play.Do("tap SkinButton", "drag SkinScroll -380", "wait 1");
+            Assert.Contains("SkinScroll shows: PenguinModel", Play.Screen);
+            Play.Do("tap ColorButton(Clone)#3", "tap SelectSkinButton", "wait 1");
+            Assert.Equal("Title", Play.State);
+            Assert.Contains("model TitleSkinViewer: PenguinModel", Play.Screen);
+            Play.Do("tap SkinButton", "drag SkinScroll -760", "wait 1");
+            var screen = Play.Screen;
+            Assert.Contains("SkinScroll shows: loginTommorowModel", screen);
+            Assert.Contains("AchievementGauge/Description: 明天登录游戏", screen);
+            Assert.Contains("AchievementGauge/Ratio: 0/1", screen);
+            Assert.DoesNotContain("SelectSkinButton", screen);
+            Play.Do("tap TrySkinButton", "wait 1.5");
+            Assert.Contains("skin=loginTommorowModel", Play.Screen);
+            Play.StartMatch();
+            Play.Player.LifeCount = 0;
+            Play.LoseMatch();
+            Play.Continue();
+            Assert.Contains("skin=PenguinModel", Play.Screen);
+        }, data);
+        Isolated.Run(() =>
+        {
+            Play.Start();
+            Play.Do("wait 1");
+            Assert.Contains("skin=PenguinModel", Play.Screen);
+            Assert.Equal(Color.blue, Play.Player.GetComponentInChildren<Model>().GetColor());
+        }, data);
+    }
+
+    [Fact]
+    public void TryNewSkinPanelOnTitle() => Isolated.Run(() =>
+    {
+        Play.Start();
+        Assert.True(Play.Until(() => Play.Screen.Contains("model TitleUI/TitleScene/TryNewSkinPanel/ModelHolder"), 3));
+        var shown = GameObject.Find("ModelHolder").transform.GetChild(0).name;
+        Play.Do("tap TryNewSkinButton", "wait 1.5");
+        Assert.Contains("showVideo(ShowRewardAd)", Play.Log);
+        Assert.Equal(shown, Play.Player.GetComponentInChildren<Model>().name);
+    });
+
+    [Fact]
+    public void VibrationSettingIsKeptAndObeyed()
+    {
+        var data = Isolated.NewDataFolder();
+        Isolated.Run(() =>
+        {
+            Play.Start();
+            Play.Do("tap SettingButton");
+            Assert.Contains("VibrationButton/On", Play.Screen);
+            Play.Do("tap QualityHigh", "tap VibrationButton", "tap SettingBackButton");
+            Assert.Equal("Title", Play.State);
+        }, data);
+        Isolated.Run(() =>
+        {
+            Play.Start();
+            Play.Do("tap SettingButton");
+            Assert.Contains("VibrationButton/Off", Play.Screen);
+            Play.Do("tap SettingBackButton");
+            Play.StartMatch();
+            Play.Player.LifeCount = 0;
+            Play.LoseMatch();
+            Assert.DoesNotContain("Handheld.Vibrate", Play.Log);
+            Play.Continue();
+            Play.Do("tap SettingButton", "tap VibrationButton", "tap SettingBackButton");
+            Play.StartMatch();
+            Play.Player.LifeCount = 0;
+            Play.LoseMatch();
+            Assert.Contains("Handheld.Vibrate", Play.Log);
+        }, data);
+    }
+
+    [Fact]
+    public void SoundToggleIsKept()
+    {
+        var data = Isolated.NewDataFolder();
+        Isolated.Run(() =>
+        {
+            Play.Start();
+            Assert.Contains("SoundIcon: sound_on", Play.Screen);
+            Play.Do("tap SoundButton");
+            Assert.Contains("SoundIcon: sound_off", Play.Screen);
+            Assert.Contains("muted: InGameAudio", Play.Screen);
+        }, data);
+        Isolated.Run(() =>
+        {
+            Play.Start();
+            Assert.Contains("SoundIcon: sound_off", Play.Screen);
+            Assert.Contains("muted: InGameAudio", Play.Screen);
+        }, data);
+    }
 }
