@@ -1,6 +1,7 @@
 // One test a job of the jobs table, each played from the start on the scene the host builds.
 using System.IO;
 using HyperCasual;
+using BeltaRix.tournament;
 using HyperCasual.Storages;
 using UnityEngine;
 using Xunit;
@@ -278,4 +279,135 @@ public class JobTests
             Assert.Contains("muted: InGameAudio", Play.Screen);
         }, data);
     }
+
+    [Fact]
+    public void TournamentLadderAndCooldown() => Isolated.Run(() =>
+    {
+        Play.Start();
+        Play.Do("tap TournamentButton");
+        Assert.Equal("Tournament", Play.State);
+        Assert.Contains("Status/Text: 挑战第一关", Play.Screen);
+        Play.StartMatch("TournamentStartButton");
+        Assert.True(Play.Rules.isTournament);
+        Play.KnockOutOpponents();
+        Play.Until(() => Play.State == "Result", 4);
+        Play.Continue();
+        Assert.Equal("Tournament", Play.State);
+        var data = HyperCasual.User.UserDataManager.Instance.Data;
+        Assert.Equal(1, data.currentTournamentLevel);
+        Assert.Contains("Level0/LevelName: 挑战成功", Play.Screen);
+        Assert.Contains("Level1/Countdown/CountdownText: 00:59:", Play.Screen);
+        Play.StartMatch("TournamentStartButton");
+        Play.Player.LifeCount = 0;
+        Play.LoseMatch();
+        Play.Continue();
+        Assert.Equal(0, data.currentTournamentLevel);
+        Assert.NotEqual(0, data.tournamentResetCDTime);
+        Assert.Contains("CooldownContainer/CooldownText", Play.Screen);
+        Assert.DoesNotContain("TournamentStartButton", Play.Screen);
+        Play.Do("tap TournamentAdStartButton", "wait 1.5");
+        Assert.Equal("Matching", Play.State);
+        Assert.Equal(0, data.tournamentResetCDTime);
+    });
+
+    [Fact]
+    public void TournamentBonusGivesSkinThenExp() => Isolated.Run(() =>
+    {
+        Play.Start();
+        var user = HyperCasual.User.UserDataManager.Instance;
+        user.Data.currentTournamentLevel = 3;
+        Play.Do("tap TournamentButton", "tap GetBonusButton", "wait 1");
+        var skins = HyperCasual.User.SkinManager.Instance;
+        Assert.Equal(SceneBuilder.TournamentSkin, skins.GetSelectedSkin("Character").Name);
+        Assert.Equal(0, user.Data.currentTournamentLevel);
+        Assert.True(TournamentUI.Instance.isChallengeCD());
+        user.Data.currentTournamentLevel = 3;
+        int exp = ScoreManager.Instance.Exp;
+        Play.Do("wait 1", "tap GetBonusButton", "wait 1");
+        Assert.Equal(exp + 2000, ScoreManager.Instance.Exp);
+        Assert.True(ScoreManager.Instance.isTournamentDoubleExp());
+        Assert.Contains("获得经验2000", Play.Screen);
+    });
+
+    [Fact]
+    public void AchievementsUnlockSkinsAndPopUp()
+    {
+        var data = Isolated.NewDataFolder();
+        Isolated.Run(() => Play.Start(), data);
+        Isolated.Run(() =>
+        {
+            var user = HyperCasual.User.UserDataManager.Instance;
+            user.Data.lastLoginDate = System.DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd");
+            user.Data.totalLoginDays = 1;
+            user.SaveData();
+        }, data);
+        Isolated.Run(() =>
+        {
+            Play.Start();
+            Play.Do("wait 0.5");
+            Assert.Contains("UnlockDescription: 明天登录游戏", Play.Screen);
+            Play.Do("tap UseSkinButton", "wait 1");
+            Assert.Contains("skin=loginTommorowModel", Play.Screen);
+            Play.StartMatch();
+            Assert.True(Play.RunNorthUntil(() => ScoreManager.Instance.MaxSnowballSizeRate >= 2, 10), "no x2 snowball");
+            Play.Player.LifeCount = 0;
+            Play.LoseMatch();
+            Play.Continue();
+            Play.Do("wait 2");
+            if (Play.Screen.Contains("CloseRankUpButton")) Play.Do("tap CloseRankUpButton", "wait 1");
+            Assert.Contains("UnlockDescription: 造一个比自己大2倍的雪球", Play.Screen);
+            Play.Do("tap CloseSkinPopupButton");
+            Assert.DoesNotContain("UnlockDescription", Play.Screen);
+            Assert.True(HyperCasual.User.AchievementSystem.AchievementManager.Get("__Default") != null);
+        }, data);
+    }
+
+    [Fact]
+    public void AdsBannerAndPreloadsThroughBothNetworks() => Isolated.Run(() =>
+    {
+        Play.Start();
+        Play.Do("wait 1");
+        var log = Play.Log;
+        Assert.Contains("Toutiao.showBannerAd(tt-banner-1", log);
+        Assert.Contains("Mintegral.requestInterstitialVideoAd(mtg-inter-1)", log);
+        Assert.Contains("Mintegral.requestRewardedVideo(mtg-reward-1)", log);
+        Assert.Contains("Toutiao.preloadRewardVideoAd(tt-reward-1)", log);
+        Assert.Contains("trackEvent:Toutiao_Banner_Show", log);
+        Assert.True(HyperCasual.Ads.AdManager.Instance.canShowRewardAd());
+        Assert.True(HyperCasual.Ads.AdManager.Instance.canShowFullScreenAd());
+    });
+
+    [Fact]
+    public void RatePromptAfterAGoodPlace() => Isolated.Run(() =>
+    {
+        Play.Start();
+        Play.StartMatch();
+        Play.KnockOutOpponents();
+        Play.Until(() => Play.State == "Result", 4);
+        Play.Continue();
+        Play.Do("wait 2");
+        foreach (var close in new[] { "CloseRankUpButton", "CloseSkinPopupButton" })
+            if (Play.Screen.Contains(close)) Play.Do("tap " + close, "wait 1");
+        Assert.Contains("RateTitle: Like our game?", Play.Screen);
+        Play.Do("press Star5", "release", "wait 0.5");
+        Assert.Contains("Application.OpenURL: market://details?id=", Play.Log);
+        Assert.DoesNotContain("RateTitle", Play.Screen);
+        Assert.False(ConfigManager.Instance.needShowComment());
+    });
+
+    [Fact]
+    public void DebugPanelClearsDataAndCyclesAi() => Isolated.Run(() =>
+    {
+        Play.Start();
+        Play.Do("type NameField Alice", "tap ShowDebugButton");
+        Assert.Contains("ClearDataButton/Text: clear data(_Default)", Play.Screen);
+        Assert.Contains("AIDifficultyButton/Text: AI难度(4)", Play.Screen);
+        Play.Do("tap AIDifficultyButton");
+        Assert.Contains("AIDifficultyButton/Text: AI难度(0)", Play.Screen);
+        Play.Do("tap ClearDataButton");
+        Assert.Null(KeyValueStore.Get("DefaultKVS").Get<string>("PlayerName"));
+        Assert.False(PlayerPrefs.HasKey("userLabel"));
+        Play.Do("tap CloseDebugButton");
+        Assert.DoesNotContain("ClearDataButton", Play.Screen);
+    });
 }
