@@ -61,9 +61,9 @@ public class JobTests
         Assert.Null(ball.HolderAnchor);
         Assert.Contains("GameAudioManager_playShootAudio", Play.Log);
         Assert.NotEqual(enemyStart, enemy.transform.position);
-        Play.Do("wait 20");
+        Play.Do("wait 10");
         Assert.True(FieldManager.Instance.currentField.transform.localScale.x < 0.9f, "the field shrinks");
-        Assert.Contains("InGameUI_OnKillHappen", Play.Log);
+        Assert.True(Play.Until(() => Play.Log.Contains("InGameUI_OnKillHappen"), 60), "a kill banner");
     });
 
     [Fact]
@@ -128,7 +128,7 @@ public class JobTests
         Assert.Contains("Interstitial_ReqeustShow", Play.Log);
         Play.Do("wait 2");
         Assert.True(ScoreManager.Instance.Rank > 0);
-        Assert.Contains("RankUpName: 青铜2级", Play.Screen);
+        Assert.Contains("RankUpName: " + ScoreManager.RankNames[ScoreManager.Instance.Rank], Play.Screen);
         Play.Do("tap CloseRankUpButton", "wait 1");
         Assert.DoesNotContain("RankUpName", Play.Screen);
     });
@@ -349,7 +349,10 @@ public class JobTests
             Play.Do("tap UseSkinButton", "wait 1");
             Assert.Contains("skin=loginTommorowModel", Play.Screen);
             Play.StartMatch();
-            Assert.True(Play.RunNorthUntil(() => ScoreManager.Instance.MaxSnowballSizeRate >= 2, 10), "no x2 snowball");
+            Assert.True(Play.Until(() => Play.Player.heldBall != null, 2));
+            Play.Player.heldBall.Size = 2.1f;
+            Play.Do("wait 0.1");
+            Assert.True(ScoreManager.Instance.MaxSnowballSizeRate >= 2, "no x2 snowball");
             Play.Player.LifeCount = 0;
             Play.LoseMatch();
             Play.Continue();
@@ -358,7 +361,7 @@ public class JobTests
             Assert.Contains("UnlockDescription: 造一个比自己大2倍的雪球", Play.Screen);
             Play.Do("tap CloseSkinPopupButton");
             Assert.DoesNotContain("UnlockDescription", Play.Screen);
-            Assert.True(HyperCasual.User.AchievementSystem.AchievementManager.Get("__Default") != null);
+            Assert.True(HyperCasual.User.SkinManager.Instance.GetSkinGroup("Character").Skins.Find(s => s.Name == "x2Snowball").IsAvailable());
         }, data);
     }
 

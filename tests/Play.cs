@@ -51,7 +51,7 @@ public static class Play
     /// <summary>Runs off the field with no life left: the player falls and the match is lost.</summary>
     public static void LoseMatch()
     {
-        Assert.True(RunNorthUntil(() => State == "Lose" || State == "Result", 30), "the player did not fall: " + State);
+        Assert.True(RunNorthUntil(() => State == "Lose" || State == "Result", 30), "the player did not fall: " + Screen);
         Assert.True(Until(() => State == "Result", 5));
         Do("wait 0.1");
     }

@@ -13,8 +13,19 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public bool useGravity = true;
-        public bool isKinematic;
         public float mass = 1f;
+        [SerializeField] bool kinematic;
+
+        /// <summary>A kinematic body is moved only by the scripts; it keeps no velocity.</summary>
+        public bool isKinematic
+        {
+            get => kinematic;
+            set
+            {
+                kinematic = value;
+                if (value) velocity = angularVelocity = Vector3.zero;
+            }
+        }
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
