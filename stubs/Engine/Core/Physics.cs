@@ -124,12 +124,14 @@ namespace UnityEngine
         internal static void Simulate(float dt)
         {
             var colliders = Colliders();
+            var bodyOf = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
+            var ground = colliders.OfType<BoxCollider>().Where(b => !b.isTrigger && bodyOf[b] == null).ToList();
             foreach (var body in Object.FindObjectsOfType<Rigidbody>().Where(b => !b.isKinematic))
             {
                 if (body.useGravity) body.velocity += gravity * dt;
                 body.transform.position += body.velocity * dt;
                 foreach (var sphere in body.GetComponentsInChildren<SphereCollider>().Where(s => s.enabled && !s.isTrigger && s.gameObject.activeInHierarchy))
-                    foreach (var box in colliders.OfType<BoxCollider>().Where(b => !b.isTrigger && b.attachedRigidbody == null))
+                    foreach (var box in ground)
                         RestOn(body, sphere, box, dt);
             }
             var now = new HashSet<(Collider, Collider)>();
@@ -138,7 +140,7 @@ namespace UnityEngine
                 {
                     var a = colliders[i];
                     var b = colliders[j];
-                    if (a.attachedRigidbody == null && b.attachedRigidbody == null || a.attachedRigidbody == b.attachedRigidbody) continue;
+                    if (bodyOf[a] == bodyOf[b]) continue;
                     if (!Overlap(a, b, out var normal)) continue;
                     var pair = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
                     now.Add(pair);
