@@ -38,6 +38,9 @@ public class ScrollSnap : ScrollRect
     //ページをセット
     public void SetPagePosition(int xPage, int yPage)
     {
+        content.localPosition = new Vector3(-itemWidth * xPage, content.localPosition.y, content.localPosition.z);
+        targetPosition = content.localPosition;
+        UpdateIndex();
     }
 
     private void Update()
