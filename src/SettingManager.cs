@@ -54,8 +54,10 @@ public class SettingManager : SingletonMonoBehaviour<SettingManager>
             store.Save();
         });
 
-        RPRenderQuality.Subscribe(_ =>
+        RPRenderQuality.Subscribe(quality =>
         {
+            store.Set(Keys.renderQuality, quality);
+            store.Save();
         });
     }
 
