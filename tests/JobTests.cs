@@ -215,6 +215,8 @@ public class JobTests
             Play.Do("wait 1");
             Assert.Contains("skin=PenguinModel", Play.Screen);
             Assert.Equal(Color.blue, Play.Player.GetComponentInChildren<Model>().GetColor());
+            Play.Do("tap SkinButton", "wait 1");
+            Assert.Contains("SkinScroll shows: PenguinModel", Play.Screen);
         }, data);
     }
 
@@ -246,6 +248,7 @@ public class JobTests
             Play.Start();
             Play.Do("tap SettingButton");
             Assert.Contains("VibrationButton/Off", Play.Screen);
+            Assert.Contains("QualityHigh/On", Play.Screen);
             Play.Do("tap SettingBackButton");
             Play.StartMatch();
             Play.Player.LifeCount = 0;

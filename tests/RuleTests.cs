@@ -84,6 +84,25 @@ public class RuleTests
     });
 
     [Fact]
+    public void SnowballHitPushesOnlyWhenBigEnoughAndAFewUnits() => Isolated.Run(() =>
+    {
+        Play.Start();
+        Play.StartMatch();
+        var player = Play.Player;
+        var start = player.transform.position;
+        var power = new Vector3(1, 0.7f, 0) * 750 * 2;
+        player.OnHitBySnowBall(power, 0.3f, Play.Rules.ActiveEnemies[0]);
+        Play.Do("wait 0.5");
+        Assert.True(Vector3.Distance(start, player.transform.position) < 0.1f, "a small ball pushes nobody");
+        player.OnHitBySnowBall(power, 1f, Play.Rules.ActiveEnemies[0]);
+        float top = 0;
+        Play.Until(() => (top = Mathf.Max(top, player.transform.position.y)) < 0, 3);
+        var moved = player.transform.position.x - start.x;
+        Assert.True(top > 1 && top < 5 && moved > 3 && moved < 10, $"pushed to height {top}, {moved} units away");
+        Assert.Equal("Game", Play.State);
+    });
+
+    [Fact]
     public void TournamentCooldownAndExpiredRung() => Isolated.Run(() =>
     {
         Assert.Equal("00:00:00", Utils.formatLeftTime(0));

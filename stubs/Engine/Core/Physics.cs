@@ -1,4 +1,4 @@
-// Stand-in for the engine's physics, kept plain: rigidbodies with gravity, forces and ground friction, sphere and
+// Stand-in for the engine's physics, kept plain: rigidbodies with gravity, forces, drag and ground friction, sphere and
 // box colliders, bodies resting on static colliders, raycasts with layer masks, and OnTriggerEnter /
 // OnCollisionEnter sent to the scripts when two colliders start to touch.
 using System.Collections.Generic;
@@ -14,6 +14,7 @@ namespace UnityEngine
         public Vector3 angularVelocity;
         public bool useGravity = true;
         public float mass = 1f;
+        public float drag;
         [SerializeField] bool kinematic;
 
         /// <summary>A kinematic body is moved only by the scripts; it keeps no velocity.</summary>
@@ -129,6 +130,7 @@ namespace UnityEngine
             foreach (var body in Object.FindObjectsOfType<Rigidbody>().Where(b => !b.isKinematic))
             {
                 if (body.useGravity) body.velocity += gravity * dt;
+                body.velocity *= 1f / (1f + body.drag * dt);
                 body.transform.position += body.velocity * dt;
                 foreach (var sphere in body.GetComponentsInChildren<SphereCollider>().Where(s => s.enabled && !s.isTrigger && s.gameObject.activeInHierarchy))
                     foreach (var box in ground)
