@@ -96,7 +96,7 @@ public class RuleTests
         Assert.True(Vector3.Distance(start, player.transform.position) < 0.1f, "a small ball pushes nobody");
         player.OnHitBySnowBall(power, 1f, Play.Rules.ActiveEnemies[0]);
         float top = 0;
-        Play.Until(() => (top = Mathf.Max(top, player.transform.position.y)) < 0, 3);
+        Play.Until(() => { top = Mathf.Max(top, player.transform.position.y); return false; }, 3);
         var moved = player.transform.position.x - start.x;
         Assert.True(top > 1 && top < 5 && moved > 3 && moved < 10, $"pushed to height {top}, {moved} units away");
         Assert.Equal("Game", Play.State);
