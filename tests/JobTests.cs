@@ -105,6 +105,7 @@ public class JobTests
     {
         Play.Start();
         Play.StartMatch();
+        Play.HoldOpponents();
         Assert.Equal(1, Play.Player.LifeCount);
         Assert.True(Play.RunNorthUntil(() => Play.Player.LifeCount == 0, 10), "the player did not fall " + Play.Screen);
         Assert.True(GameObject.Find("RescueArm") != null);

@@ -63,6 +63,16 @@ public static class Play
         Assert.True(Until(() => State == "Success", 2), "no win: " + State);
     }
 
+    /// <summary>Test-only help: the opponents stop walking and shooting, so only the test moves the player.</summary>
+    public static void HoldOpponents()
+    {
+        foreach (var enemy in Rules.ActiveEnemies)
+        {
+            enemy.Input.enabled = false;
+            enemy.Input.Direction = Vector3.zero;
+        }
+    }
+
     /// <summary>From the result back to the title.</summary>
     public static void Continue()
     {

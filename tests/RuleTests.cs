@@ -88,6 +88,13 @@ public class RuleTests
     {
         Play.Start();
         Play.StartMatch();
+        Play.HoldOpponents();
+        // They stand on the far side, out of the push's way.
+        foreach (var enemy in Play.Rules.ActiveEnemies)
+        {
+            var at = enemy.transform.position;
+            enemy.transform.position = new Vector3(-Mathf.Abs(at.x), at.y, at.z);
+        }
         var player = Play.Player;
         var start = player.transform.position;
         var power = new Vector3(1, 0.7f, 0) * 750 * 2;
