@@ -99,7 +99,7 @@ public class AIControllerRandomWalk {
                     input.Direction = leftTurn * input.Direction;
                 }
                 else {
-                    input.Direction = leftTurn * input.Direction;
+                    input.Direction = rightTurn * input.Direction;
                 }
             }
         }

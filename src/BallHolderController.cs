@@ -79,7 +79,7 @@ public class BallHolderController : MonoBehaviour
         StateManager.CountDown.OnStart.Subscribe(_ =>
         {
             Init();
-        });
+        }).AddTo(this);
 
         OnKillPlayer += (enemyKillCount) =>
         {
@@ -113,7 +113,7 @@ public class BallHolderController : MonoBehaviour
             catch (Exception)
             {
             }
-        });
+        }).AddTo(this);
     }
 
     private void OnEnterDeadArea()
@@ -316,7 +316,7 @@ public class BallHolderController : MonoBehaviour
     
     public void OnDestroyOwnsBall(SnowBall destroiedBall)
     {
-        SingletonMonoBehaviour<GameRuleController>.Instance.DestroySnowBall(heldBall);
+        SingletonMonoBehaviour<GameRuleController>.Instance.DestroySnowBall(destroiedBall);
 
         if (heldBall == null) return;
         if (heldBall != destroiedBall) return;

@@ -12,7 +12,7 @@ public class CameraRig : MonoBehaviour
     void Start()
     {
         defaultDir      = transform.position - Target.position;
-        defaultDistance = defaultDir.magnitude * (1 - ratioBySize);
+        defaultDistance = defaultDir.magnitude / (1 + ratioBySize);
         defaultDir      = defaultDir.normalized;
         currentDistance = defaultDistance;
     }

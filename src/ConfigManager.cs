@@ -72,7 +72,7 @@ public class ConfigManager : MonoBehaviour
     {
         string configURL = string.Format(appConfig.configURL, Application.version,
             System.DateTimeOffset.Now.ToUnixTimeMilliseconds());
-        var www = new WWW(configURL);
+        using var www = new WWW(configURL);
         Debug.Log("config url:"+configURL);
         
         yield return www;

@@ -24,7 +24,7 @@ public class EffectButton : Button
     // ボタンが押されたとき
     public override void OnPointerDown(UnityEngine.EventSystems.PointerEventData eventData)
     {
-        base.OnPointerUp(eventData);
+        base.OnPointerDown(eventData);
 
         // InteractionをTrue
         this.transform.localScale = Vector3.one * 1.1f;

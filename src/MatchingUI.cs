@@ -115,7 +115,7 @@ public class MatchingUI : MonoBehaviour
         joinedPlayerNames[joinedIndex].text = string.Format(BeltaRix.i18n.Lang.Instance.translate("{0} 加入游戏"), enemy.PlayerName);
         if (joinedIndex == 0)
         {
-            joinedPlayerNames[joinedIndex].color = new Color(0, 222, 255);
+            joinedPlayerNames[joinedIndex].color = new Color(0, 222 / 255f, 1);
         }
         joinedIndex++;
     }

@@ -32,7 +32,7 @@ public class MessagePopup : SingletonMonoBehaviour<MessagePopup>
         showText.text = message;
         gameObject.SetActive(true);
         int h = 200;
-        transform.localPosition += Vector3.up * h;
+        transform.localPosition = defPos + Vector3.up * h;
         transform.DOLocalMoveY(defPos.y, 0.6f).SetEase(Ease.OutBack);
         transform.DOLocalMoveY(defPos.y + h, 0.6f).SetEase(Ease.InBack)
             .SetDelay(3.5f).OnComplete(() =>

@@ -63,20 +63,22 @@ public class Model : MonoBehaviour
         controller.OnLanding += ReactiveTrail;
         controller.OnDead += CastOffTrail;
         
-        gameObject.OnDestroyAsObservable().Subscribe(_ =>
-        {
-            controller.OnDead -= CastOffTrail;
-            controller.OnJumping -= CastOffTrail;
-            controller.OnLanding -= ReactiveTrail;
-        });
-        
-        controller.OnKillPlayer += _ =>
+        Action<int> onKillPlayer = _ =>
         {
             foreach (var trailForPool in trails)
             {
                 trailForPool.startWidth = trailWidth * controller.transform.localScale.x;
             }
         };
+        controller.OnKillPlayer += onKillPlayer;
+
+        gameObject.OnDestroyAsObservable().Subscribe(_ =>
+        {
+            controller.OnDead -= CastOffTrail;
+            controller.OnJumping -= CastOffTrail;
+            controller.OnLanding -= ReactiveTrail;
+            controller.OnKillPlayer -= onKillPlayer;
+        });
 
         this.controller.model = this;
     }

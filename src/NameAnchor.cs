@@ -50,7 +50,7 @@ public class NameAnchor : MonoBehaviour
         text.text = Player.PlayerName;
         if (player.isPlayer)
         {
-            text.color = new Color(0, 222, 255);
+            text.color = new Color(0, 222 / 255f, 1);
             
             outline.effectColor = Color.black ;
         }

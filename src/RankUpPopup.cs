@@ -112,7 +112,7 @@ public class RankUpPopup : SingletonMonoBehaviour<RankUpPopup>
         Debug.Log("RankUpPopup_OnClickCloseRankUp============");
         transform.DOScale(0.2f, 0.5f).SetEase(Ease.InBack);
         transform.DOMove(RankGauge.Instance.transform.position, 0.5f).SetEase(Ease.InQuint);
-        BlindForRankUpView.DOFade(1, 0.5f).OnComplete(() => {
+        BlindForRankUpView.DOFade(0, 0.5f).OnComplete(() => {
             BlindForRankUpView.gameObject.SetActive(false);
             gameObject.SetActive(false);
         });

@@ -299,9 +299,9 @@ public class ResultUI : MonoBehaviour
         SingletonMonoBehaviour<AdController>.Instance.ShowRewardWhenDoubleExp(() =>
         {
             watchReward = true;
-            ExpText.text = string.Format(BeltaRix.i18n.Lang.Instance.translate("经验: +{0}"), SingletonMonoBehaviour<ScoreManager>.Instance.currentExp);
+            var extExp = SingletonMonoBehaviour<ScoreManager>.Instance.AddExtExp(2f);
+            ExpText.text = string.Format(BeltaRix.i18n.Lang.Instance.translate("经验: +{0}"), SingletonMonoBehaviour<ScoreManager>.Instance.currentExp + extExp);
             StartCoroutine(CollectingStarsAnimation());
-            SingletonMonoBehaviour<ScoreManager>.Instance.AddExtExp(2f);
             doubleExpButton.gameObject.SetActive(false);
         }, () => { });
     }

@@ -96,10 +96,11 @@ public class RouletteUI : MonoBehaviour
         }
 
         ReSpinButton.gameObject.SetActive(false);
+        EndButton.gameObject.SetActive(false);
         RewardViewBase.gameObject.SetActive(false);
+        StartSpinButton.interactable = false;
         StartSpinButton.transform.localScale = Vector3.one;
         StartSpinButton.transform.DOScale(0f, 0.8f)
-            .SetRelative()
             .SetEase(Ease.InBack)
             .OnComplete(() => { StartSpinButton.gameObject.SetActive(false); });
         SpinRoulette();
@@ -145,6 +146,7 @@ public class RouletteUI : MonoBehaviour
         Debug.Log("RouletteUI_ShowStartButtonAnimation===========");
         yield return new WaitForSeconds(0.4f);
         StartSpinButton.gameObject.SetActive(true);
+        StartSpinButton.interactable = true;
         StartSpinButton.transform.localScale = Vector3.zero;
         StartSpinButton.transform.DOScale(1.0f, 0.8f)
             .SetRelative()

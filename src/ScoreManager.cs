@@ -163,6 +163,10 @@ public class ScoreManager : SingletonMonoBehaviour<ScoreManager>
             }
             
             AddExp(currentExp);
+            if (playerOrder == 1)
+            {
+                RPTopCount.Value++;
+            }
             SaveScore();
 
             var playTime = Time.unscaledTime - GameStartTime;
@@ -269,19 +273,14 @@ public class ScoreManager : SingletonMonoBehaviour<ScoreManager>
         }
 
         RPRank.Value = rank;
-
-        if (playerOrder == 1)
-        {
-            RPTopCount.Value++;
-        }
     }
 
     public void SaveScore()
     {
         Debug.Log("ScoreManager_SaveScore=============");
         
-        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        using AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        using AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
         currentActivity.Call("showInters");
         currentActivity.Call("HideBanner");
         

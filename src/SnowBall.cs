@@ -44,6 +44,7 @@ public class SnowBall : MonoBehaviour
         }
 
         AccelDirection = Vector3.zero;
+        rigid.useGravity = false;
         rigid.velocity = Vector3.zero;
         rigid.angularVelocity = Vector3.zero;
         transform.rotation = Quaternion.identity;
@@ -58,12 +59,12 @@ public class SnowBall : MonoBehaviour
     public void Init(BallHolderController owner, Transform anchor, float size, Vector3 snowballAnchorOffset)
     {
         this.owner = owner;
+        this.ballAnchorOffset = snowballAnchorOffset;
         Move(anchor);
         prevPos = anchor.position;
         Size = size;
         transform.localScale = Vector3.one * size;
         HolderAnchor = anchor;
-        this.ballAnchorOffset = snowballAnchorOffset;
     }
 
     //雪玉のサイズによる判定
@@ -246,5 +247,6 @@ public class SnowBall : MonoBehaviour
         var crashParticle = SingletonMonoBehaviour<PoolManager>.Instance.crashEffectPool.Rent();
         crashParticle.transform.position = transform.GetChild(0).position - mainCamera.transform.forward * transform.localScale.x;
         crashParticle.transform.localScale = transform.localScale * 0.3f;
+        crashParticle.Play(0.7f, SingletonMonoBehaviour<PoolManager>.Instance.crashEffectPool);
     }
 }

@@ -16,10 +16,10 @@ public class StarAnimation : MonoBehaviour
 
         transform.position = start;
         var startPoint = UnityEngine.Random.insideUnitCircle * startCircleDistance;
-        transform.DOLocalMove(start + new Vector3(startPoint.x, startPoint.y), 0.35f)
+        transform.DOMove(start + new Vector3(startPoint.x, startPoint.y), 0.35f)
             .SetEase(Ease.OutCirc)
             .OnComplete(() => {
-                transform.DOLocalMove(goal, 0.25f)
+                transform.DOMove(goal, 0.25f)
                     .OnComplete(() => {
                         OnComplete?.Invoke();
                         Destroy(gameObject);

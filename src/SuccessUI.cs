@@ -22,7 +22,7 @@ public class SuccessUI : MonoBehaviour
             gameObject.SetActive(true);
             HeaderCanvasGroup.alpha = 0;
             HeaderTransform.localScale = Vector3.one * 3;
-            HeaderCanvasGroup.DOFade(1, 0.4f).SetEase(Ease.InCube);
+            HeaderCanvasGroup.DOFade(1, 0.4f).SetEase(Ease.InCubic);
             HeaderTransform.DOScale(1, 0.4f).SetEase(Ease.OutBack);
         });
 

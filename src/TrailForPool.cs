@@ -1,3 +1,4 @@
+using System;
 using UniRx;
 using UnityEngine;
 
@@ -11,6 +12,7 @@ public class TrailForPool : MonoBehaviour
     private Transform target;
     private float lifetime;
     private float deleteTime;
+    private IDisposable onResultEnd, onGameStart;
 
     public float startWidth
     {
@@ -31,7 +33,7 @@ public class TrailForPool : MonoBehaviour
         // 自分に付いているTrailRendererを取得
         trail = GetComponent<TrailRenderer>();
 
-        StateManager.Result.OnEnd.Subscribe(_ =>
+        onResultEnd = StateManager.Result.OnEnd.Subscribe(_ =>
         {
             // Result画面に行ったらTrail停止
             trail.time = 0;
@@ -41,11 +43,18 @@ public class TrailForPool : MonoBehaviour
             }
         });
         
-        StateManager.Game.OnStart.Subscribe(_ =>
+        onGameStart = StateManager.Game.OnStart.Subscribe(_ =>
         {
             // Game画面に行ったらTrail開始
             trail.time = 5.0f;
         });
+    }
+
+    void OnDisable()
+    {
+        // 次のOnEnableで購読し直す
+        onResultEnd.Dispose();
+        onGameStart.Dispose();
     }
 
     void Update()

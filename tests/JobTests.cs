@@ -1,5 +1,6 @@
 // One test a job of the jobs table, each played from the start on the scene the host builds.
 using System.IO;
+using System.Linq;
 using HyperCasual;
 using BeltaRix.tournament;
 using HyperCasual.Storages;
@@ -50,6 +51,7 @@ public class JobTests
         Assert.True(Play.Until(() => Play.State == "CountDown", 5));
         Assert.Contains("ReadyText", Play.Screen);
         Assert.True(Play.Until(() => Play.State == "Game", 3));
+        Assert.True(Vector3.Distance(Camera.main.transform.position, Play.Player.transform.position) > 15, "the camera keeps its distance");
         var enemy = Play.Rules.ActiveEnemies[0];
         var enemyStart = enemy.transform.position;
         var start = Play.Player.transform.position;
@@ -61,6 +63,8 @@ public class JobTests
         Assert.Null(ball.HolderAnchor);
         Assert.Contains("GameAudioManager_playShootAudio", Play.Log);
         Assert.NotEqual(enemyStart, enemy.transform.position);
+        Assert.True(Play.Until(() => !ball.gameObject.activeSelf, 5), "the shot ball crashes");
+        Assert.DoesNotContain(ball, Play.Rules.CurrentBalls);
         Play.Do("wait 10");
         Assert.True(FieldManager.Instance.currentField.transform.localScale.x < 0.9f, "the field shrinks");
         Assert.True(Play.Until(() => Play.Log.Contains("InGameUI_OnKillHappen"), 60), "a kill banner");
@@ -98,6 +102,8 @@ public class JobTests
         Assert.Contains("OrderHeaderText: 第1名", Play.Screen);
         Assert.Equal(1, HyperCasual.User.UserDataManager.Instance.GetTotalWin());
         Assert.Equal(1, KeyValueStore.Get("DefaultKVS").GetInt("orderCount"));
+        Play.Do("tap DoubleExpButton", "wait 1.5");
+        Assert.Equal(1, ScoreManager.Instance.TopCount);
     });
 
     [Fact]
@@ -132,6 +138,8 @@ public class JobTests
         Assert.Contains("RankUpName: " + ScoreManager.RankNames[ScoreManager.Instance.Rank], Play.Screen);
         Play.Do("tap CloseRankUpButton", "wait 1");
         Assert.DoesNotContain("RankUpName", Play.Screen);
+        var trails = Enumerable.Range(0, 40).Select(_ => PoolManager.Instance.wheelTrailPool.Rent()).ToList();
+        Assert.Equal(40, trails.Distinct().Count());
     });
 
     [Fact]
@@ -158,10 +166,13 @@ public class JobTests
         Play.Do("wait 2", "tap RouletteButton", "wait 2");
         Assert.Equal("Roulette", Play.State);
         int exp = ScoreManager.Instance.Exp;
-        Play.Do("tap SpinButton", "wait 9");
+        Play.Do("tap SpinButton", "tap SpinButton", "wait 9");
+        Assert.Equal(2, Play.Log.Split("RouletteUI_SpinRoulette===").Length);
         Assert.Contains("RewardView/RewardName", Play.Screen);
         Assert.True(Play.Player.LifeCount == 1 || ScoreManager.Instance.Exp > exp, "a reward was applied");
-        Play.Do("wait 3.5", "tap EndButton", "wait 0.5");
+        Play.Do("wait 3.5", "tap ReSpinButton", "wait 1.5");
+        Assert.DoesNotContain("EndButton", Play.Screen);
+        Play.Do("wait 12", "tap EndButton", "wait 0.5");
         Assert.Equal("Title", Play.State);
     });
 

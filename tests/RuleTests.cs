@@ -110,6 +110,26 @@ public class RuleTests
     });
 
     [Fact]
+    public void AiTurnsAwayFromTheEdgeOnEitherSide() => Isolated.Run(() =>
+    {
+        Play.Start();
+        Play.StartMatch();
+        var enemy = Play.Rules.ActiveEnemies[0];
+        var input = (AIInputWrapper)enemy.Input;
+        input.enabled = false;
+        var ai = new AIControllerRandomWalk();
+        ai.Init(input, enemy, LayerMask.GetMask("FieldCollider"));
+        foreach (var x in new[] { 11f, -11f })
+        {
+            enemy.transform.position = new Vector3(x, 0, 0);
+            enemy.transform.rotation = Quaternion.identity;
+            input.Direction = Vector3.forward;
+            ai.Update();
+            Assert.True(input.Direction.x * x < 0, $"at x {x} the AI heads {input.Direction}");
+        }
+    });
+
+    [Fact]
     public void TournamentCooldownAndExpiredRung() => Isolated.Run(() =>
     {
         Assert.Equal("00:00:00", Utils.formatLeftTime(0));

@@ -89,7 +89,7 @@ namespace DG.Tweening
 {
     public enum Ease
     {
-        InQuad, OutQuad, InCubic, InCube, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, OutCirc,
+        InQuad, OutQuad, InCubic, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, OutCirc,
         InBack, OutBack, OutElastic, OutBounce
     }
 
@@ -156,7 +156,7 @@ namespace DG.Tweening
         {
             Ease.InQuad => t * t,
             Ease.OutQuad => 1 - (1 - t) * (1 - t),
-            Ease.InCubic or Ease.InCube => t * t * t,
+            Ease.InCubic => t * t * t,
             Ease.InQuint => MathF.Pow(t, 5),
             Ease.OutQuint => 1 - MathF.Pow(1 - t, 5),
             Ease.InOutQuint => t < 0.5f ? 16 * MathF.Pow(t, 5) : 1 - MathF.Pow(2 - 2 * t, 5) / 2,

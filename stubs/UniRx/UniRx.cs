@@ -55,6 +55,13 @@ namespace UniRx
         public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext) =>
             System.ObservableExtensions.Subscribe(source, onNext);
 
+        /// <summary>Disposes the subscription when the component's object is destroyed.</summary>
+        public static T AddTo<T>(this T disposable, Component component) where T : IDisposable
+        {
+            UniRx.Triggers.ObservableTriggerExtensions.OnDestroyAsObservable(component.gameObject).Subscribe(_ => disposable.Dispose());
+            return disposable;
+        }
+
         public static IObservable<T> Merge<T>(this IObservable<T> first, params IObservable<T>[] seconds) =>
             Rx.Merge(seconds.Prepend(first));
 
