@@ -115,7 +115,7 @@ public class ToutiaoAdManager : MonoBehaviour,IAdManager
     public void preloadInteractionAd(int width ,int height, AdLoadListener listener)
     {
 	    Debug.Log("ToutiaoAdManager_preloadInteractionAd==============");
-	    string codeID = null;
+	    string codeID = getConfig().interstitialID;
 	    
 	    // The Java call is wrapped in a runnable and posted with runOnUiThread, so it runs on the
 	    // Android UI thread after this method returns; the same pattern repeats in the methods
@@ -134,7 +134,7 @@ public class ToutiaoAdManager : MonoBehaviour,IAdManager
     public void showInteractionAd(AdShowListener listener)
     {
 	    Debug.Log("ToutiaoAdManager_showInteractionAd==============");
-	    string codeID = null;
+	    string codeID = getConfig().interstitialID;
 
 	    
 	    AndroidJavaRunnable showRunnable = delegate
@@ -149,7 +149,8 @@ public class ToutiaoAdManager : MonoBehaviour,IAdManager
     public void preloadFullScreenAd(int width, int height,bool vertical,AdLoadListener listener)
     {
 	    Debug.Log("ToutiaoAdManager_preloadFullScreenAd==============");
-	    // Fullscreen preload, show and the readiness check all use interstitialID from the config.
+	    // Interaction and fullscreen preload, show and the readiness check all use interstitialID
+	    // from the config.
 	    string codeID = getConfig().interstitialID;
 	    
 	    AndroidJavaRunnable showRunnable = delegate

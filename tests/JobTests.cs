@@ -393,6 +393,11 @@ public class JobTests
         Assert.Contains("trackEvent:Toutiao_Banner_Show", log);
         Assert.True(HyperCasual.Ads.AdManager.Instance.canShowRewardAd());
         Assert.True(HyperCasual.Ads.AdManager.Instance.canShowFullScreenAd());
+        ToutiaoAdManager.Instance.preloadInteractionAd(600, 400, new BeltaRix.ad.AdLoadListener());
+        ToutiaoAdManager.Instance.showInteractionAd(new BeltaRix.ad.AdShowListener());
+        Play.Do("wait 0.5");
+        Assert.Contains("Toutiao.preloadInteractionAd(tt-inter-1)", Play.Log);
+        Assert.Contains("Toutiao.showInteractionAd(tt-inter-1)", Play.Log);
     });
 
     [Fact]

@@ -1,6 +1,7 @@
 // Tests of the rules, branches and error paths the jobs rest on, one group of related cases each.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -201,6 +202,9 @@ public class RuleTests
         }, data);
         Isolated.Run(() =>
         {
+            var saved = HyperCasual.IOUtility.PlayerPrefs.LoadEncryptedObject<SavedSkins>("SkinDataKey");
+            saved.Selected.Add("Hat/Cap");
+            HyperCasual.IOUtility.PlayerPrefs.SaveEncryptedObject("SkinDataKey", saved);
             Play.Start();
             var skins = UserSkins.Instance;
             Assert.Equal("Rank6King", skins.GetSelectedSkin("Character").Name);
@@ -367,6 +371,15 @@ public class RuleTests
         Assert.Equal(1, dialog.RateScore);
         Play.Do("tap RateLaterButton");
         Assert.False(rate.ShowRateDialog());
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("fa-IR");
+            rate.Postpone();
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Assert.False(rate.ShowRateDialog(), "a region change brings the postponed prompt early");
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
         var record = typeof(RateManager).GetField("data", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rate);
         SceneBuilder.Set(record, "changedStateDateTime", DateTime.Now.AddHours(-11).ToString());
         Assert.False(rate.ShowRateDialog());
@@ -384,4 +397,11 @@ public class RuleTests
         rate.Rate(4);
         Assert.Contains("Application.OpenURL: market://details?id=", Play.Log);
     });
+
+    [Serializable]
+    class SavedSkins
+    {
+        public List<string> Selected = new List<string>();
+        public List<string> Used = new List<string>();
+    }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Web;
 using HyperCasual;
 
 namespace BeltaRix
@@ -90,7 +91,7 @@ namespace BeltaRix
         public static string DictionaryToJson(Dictionary<string,string> dict)
         {
             var entries = dict.Select(d =>
-                string.Format("\"{0}\": \"{1}\"", d.Key, d.Value));
+                string.Format("{0}: {1}", HttpUtility.JavaScriptStringEncode(d.Key, true), HttpUtility.JavaScriptStringEncode(d.Value, true)));
             return "{" + string.Join(",", entries) + "}";
         }
     }

@@ -1,8 +1,8 @@
 /*
  * Holds the package version and the supported engine range, and compares two engine version
  * strings part by part after splitting them on dots. Purely numeric parts compare as integers.
- * Mixed parts such as "9f2" are split by a regex into a leading number, letters and one trailing
- * digit, and compared in that order.
+ * Mixed parts such as "9f2" are split by a regex into a leading number, letters and a trailing
+ * number (0 when missing), and compared in that order.
  */
 using System;
 using System.Text.RegularExpressions;
@@ -38,7 +38,7 @@ namespace HyperCasual
 					}
 					// Unity versions' parts can have the form:
 					// [major number][text][minor number]
-					var r = new Regex ("(?<n1>[0-9].*?)(?<s>[a-z].*?)(?<n2>[0-9]?)");
+					var r = new Regex ("(?<n1>[0-9]+)(?<s>[a-z]*)(?<n2>[0-9]*)");
 					var lm = r.Match (l);
 					var sm = r.Match (s);
 
@@ -59,8 +59,8 @@ namespace HyperCasual
 					}
 
 					// then compare the last number
-					li = int.Parse (lm.Groups ["n2"].Value);
-					si = int.Parse (sm.Groups ["n2"].Value);
+					int.TryParse (lm.Groups ["n2"].Value, out li);
+					int.TryParse (sm.Groups ["n2"].Value, out si);
 					if (li != si) {
 						return li.CompareTo (si);
 					}

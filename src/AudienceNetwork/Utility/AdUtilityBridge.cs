@@ -25,9 +25,8 @@ namespace AudienceNetwork.Utility
 
         private static IAdUtilityBridge CreateInstance()
         {
-            // Every platform except the macOS editor gets the Android subclass, iOS and Windows
-            // included; only the macOS editor keeps the fixed values below.
-            if (Application.platform != RuntimePlatform.OSXEditor)
+            // Android gets the Android subclass; every other platform keeps the fixed values below.
+            if (Application.platform == RuntimePlatform.Android)
             {
                 return new AdUtilityBridgeAndroid();
             }

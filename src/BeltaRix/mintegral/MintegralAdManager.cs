@@ -142,10 +142,12 @@ namespace BeltaRix.mintegral
         public void onInterstitialVideoLoaded(string param)
         {
             Debug.Log("Mintegral onInterstitialLoadedEvent ");
-            // Unlike the reward handler, there is no null check here, so this relies on
-            // preloadFullScreenAd having created the wrapper before the SDK reports a load.
-            _interstitialVideoWrapper.loadListener = null;
-            _interstitialVideoWrapper.loaded = true;
+            // As in the reward handler, a loaded event that arrives with no wrapper is ignored.
+            if (_interstitialVideoWrapper != null)
+            {
+                _interstitialVideoWrapper.loadListener = null;
+                _interstitialVideoWrapper.loaded = true;
+            }
         }
         public void onInterstitialLoaded()
         {

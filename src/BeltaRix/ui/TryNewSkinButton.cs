@@ -167,9 +167,9 @@ namespace BeltaRix.ui
                 yield return new WaitForSeconds(1);
             }
 
-            // Unity runs the yielded enumerator as a nested coroutine, so the loop repeats until
-            // stopAnimation calls StopCoroutine on the outer handle.
-            yield return StartAnimateProcedure();
+            // The next cycle runs as a new coroutine whose handle replaces this one, so the loop
+            // repeats without nesting until stopAnimation calls StopCoroutine on the handle.
+            coroutine = StartCoroutine(StartAnimateProcedure());
         }
     }
 }

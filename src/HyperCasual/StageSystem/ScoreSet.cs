@@ -448,9 +448,10 @@ namespace HyperCasual.StageSystem
                 }
                 scoreSet.isStartStageCalled = false;
 
-                // Compares the best so far with the new score through the injected rule; with the
-                // built-in rules a tie does not replace the best and returns false.
-                if (isBetterScore(scoreSet.bestScore, score))
+                // The first clear becomes the best; later ones compare the best so far with the new
+                // score through the injected rule, and with the built-in rules a tie does not
+                // replace the best and returns false.
+                if (scoreSet.clearCount == 1 || isBetterScore(scoreSet.bestScore, score))
                 {
                     scoreSet.bestScore = score;
                     isNewRecord = true;

@@ -153,7 +153,7 @@ namespace HyperCasual.User
             {
                 // Every asset is locked first, so unlock state comes only from the saved keys and
                 // not from the serialized flag.
-                a.Lock();
+                a?.Lock();
             }
 
             data = IOUtility.PlayerPrefs.LoadEncryptedObject<AchievementData>(AchievementDataKey);
@@ -167,7 +167,7 @@ namespace HyperCasual.User
                 {
                     // Keys must be unique among the assets, since SingleOrDefault throws when more
                     // than one matches. Saved keys with no matching asset are ignored.
-                    var target = achievements.Where(a => a.GetKey() == unlocked).SingleOrDefault();
+                    var target = achievements.Where(a => a != null && a.GetKey() == unlocked).SingleOrDefault();
                     if (target != null)
                     {
                         target.Unlock();
@@ -189,7 +189,7 @@ namespace HyperCasual.User
             data = new AchievementData();
             foreach (var a in achievements)
             {
-                a.Lock();
+                a?.Lock();
             }
         }
 

@@ -229,7 +229,7 @@ namespace HyperCasual.User
 				foreach (var selected in data.Selected)
 				{
 					var part = Skin.GetPart(selected);
-					foreach (var skin in GetSkinGroup(part).Skins)
+					foreach (var skin in GetSkinGroup(part)?.Skins ?? new List<Skin>())
 					{
 						skin.IsSelected = (skin.FullName == selected);
 					}
@@ -238,7 +238,7 @@ namespace HyperCasual.User
 				foreach (var used in data.Used)
 				{
 					var part = Skin.GetPart(used);
-					foreach (var skin in GetSkinGroup(part).Skins)
+					foreach (var skin in GetSkinGroup(part)?.Skins ?? new List<Skin>())
 					{
 						if (skin.FullName == used)
 						{

@@ -7,6 +7,7 @@
  * ones to the store review page.
  */
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -65,7 +66,7 @@ namespace HyperCasual.Store.Rate
             
             /// <summary>
             /// Kept as a string so it serializes with the other fields. The property below converts
-            /// it with DateTime.ToString and DateTime.Parse in the current culture.
+            /// it with DateTime.ToString and DateTime.Parse in the invariant culture.
             /// </summary>
             [SerializeField] string changedStateDateTime;
             
@@ -73,12 +74,12 @@ namespace HyperCasual.Store.Rate
             {
                 get
                 {
-                    return DateTime.Parse(changedStateDateTime);
+                    return DateTime.Parse(changedStateDateTime, CultureInfo.InvariantCulture);
                 }
                 
                 set
                 {
-                    changedStateDateTime = value.ToString();
+                    changedStateDateTime = value.ToString(CultureInfo.InvariantCulture);
                 }
             }
             
@@ -87,7 +88,7 @@ namespace HyperCasual.Store.Rate
                 // DateTime.MinValue makes any configured interval count as already elapsed, so a
                 // fresh record gets the dialog on its first check.
                 var changedStateDateTime = DateTime.MinValue;
-                this.changedStateDateTime = changedStateDateTime.ToString();
+                this.changedStateDateTime = changedStateDateTime.ToString(CultureInfo.InvariantCulture);
             }
             
             public bool IsAfterFromRateAction(UnityTimeSpan interval)
@@ -177,7 +178,7 @@ namespace HyperCasual.Store.Rate
 
         public void OpenMailer(string subject, string body)
         {
-            Application.OpenURL($"mailto:{emailAdress}?subject={subject}&body={body}");
+            Application.OpenURL($"mailto:{emailAdress}?subject={Uri.EscapeDataString(subject)}&body={Uri.EscapeDataString(body)}");
         }
 
         public void Rate(int score)
