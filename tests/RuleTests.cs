@@ -117,7 +117,7 @@ public class RuleTests
         Play.StartMatch();
         var enemy = Play.Rules.ActiveEnemies[0];
         var input = (AIInputWrapper)enemy.Input;
-        input.enabled = false;
+        Play.HoldOpponents();
         var ai = new AIControllerRandomWalk();
         ai.Init(input, enemy, LayerMask.GetMask("FieldCollider"));
         foreach (var x in new[] { 11f, -11f })
@@ -381,9 +381,9 @@ public class RuleTests
         }
         finally { CultureInfo.CurrentCulture = culture; }
         var record = typeof(RateManager).GetField("data", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rate);
-        SceneBuilder.Set(record, "changedStateDateTime", DateTime.Now.AddHours(-11).ToString());
+        SceneBuilder.Set(record, "changedStateDateTime", DateTime.Now.AddHours(-11).ToString(CultureInfo.InvariantCulture));
         Assert.False(rate.ShowRateDialog());
-        SceneBuilder.Set(record, "changedStateDateTime", DateTime.Now.AddHours(-13).ToString());
+        SceneBuilder.Set(record, "changedStateDateTime", DateTime.Now.AddHours(-13).ToString(CultureInfo.InvariantCulture));
         Assert.True(rate.ShowRateDialog());
         dialog = UnityEngine.Object.FindObjectOfType<RateDialog>();
         Play.Do("press Star2", "move Star3");
@@ -392,7 +392,7 @@ public class RuleTests
         Assert.Equal(3, rate.RateScore);
         Assert.Contains("Application.OpenURL: mailto:", Play.Log);
         Assert.DoesNotContain("market://", Play.Log);
-        SceneBuilder.Set(record, "changedStateDateTime", DateTime.Now.AddYears(-2).ToString());
+        SceneBuilder.Set(record, "changedStateDateTime", DateTime.Now.AddYears(-2).ToString(CultureInfo.InvariantCulture));
         Assert.False(rate.ShowRateDialog());
         rate.Rate(4);
         Assert.Contains("Application.OpenURL: market://details?id=", Play.Log);
