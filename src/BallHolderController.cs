@@ -15,7 +15,7 @@ public class BallHolderController : MonoBehaviour
     private        PlayerHead playerHead;
     
     public         bool isPlayer = false;
-    public bool CanShoot()
+    public bool CannotShoot()
     {
         return (heldBall != null ? heldBall.Size : 0f) < 0.6f;
     }
@@ -36,7 +36,7 @@ public class BallHolderController : MonoBehaviour
 
     public void Shoot(bool playSound = false)
     {
-        if(CanShoot()) return;
+        if(CannotShoot()) return;
         
         if (playSound)
         {

@@ -70,10 +70,10 @@ public class GameAudioManager : MonoBehaviour
         }
 
         GameObject gameObject = new GameObject("Audio_" + clip.name);
-        AudioSource audio1 = gameObject.AddComponent<AudioSource>();
-        audio1.clip = clip;
-        audio1.playOnAwake=true;
-        audio1.Play();
+        AudioSource audioSource = gameObject.AddComponent<AudioSource>();
+        audioSource.clip = clip;
+        audioSource.playOnAwake=true;
+        audioSource.Play();
         Destroy(gameObject, clip.length+1);
     }
 

@@ -274,15 +274,15 @@ public class ResultUI : MonoBehaviour
     public void OnClickContinueButton()
     {
         Debug.Log("ResultUI_OnClickContinueButton==============");
-        var needShowCompleteCommentFlagFlag = true;
+        var needShowCompleteCommentFlag = true;
 
         // レビューコメントの案内のチェック
         if (SingletonMonoBehaviour<ScoreManager>.Instance.playerOrder <= ConfigManager.Instance.getCommentOrder() && ConfigManager.Instance.needShowComment())
         {
-            needShowCompleteCommentFlagFlag = false;
+            needShowCompleteCommentFlag = false;
             SingletonMonoBehaviour<ScoreManager>.Instance.needCommentFlag = true;
         }
-        if (watchReward || !needShowCompleteCommentFlagFlag)
+        if (watchReward || !needShowCompleteCommentFlag)
         {
             backToTitle();
             return;

@@ -74,12 +74,12 @@ public class SkinManager : SingletonMonoBehaviour<SkinManager>
     public Model GetSelectedSkin()
     {
       Debug.Log("SkinManager_GetSelectedSkin=============");
-      var ski = SettingsObject<HyperCasual.User.SkinManager>.Instance.GetSelectedSkin("Character").Obj as SkinData;
-      if (ski == null || ski.SkinPrefab == null)
+      var skinData = SettingsObject<HyperCasual.User.SkinManager>.Instance.GetSelectedSkin("Character").Obj as SkinData;
+      if (skinData == null || skinData.SkinPrefab == null)
       {
-        ski = SettingsObject<HyperCasual.User.SkinManager>.Instance.GetSkinGroup("Character").Skins[0].Obj as SkinData;
+        skinData = SettingsObject<HyperCasual.User.SkinManager>.Instance.GetSkinGroup("Character").Skins[0].Obj as SkinData;
       }
-      return Instantiate(ski.SkinPrefab);
+      return Instantiate(skinData.SkinPrefab);
     }
 
     public Color GetColorByIndex(int idx)

@@ -152,20 +152,20 @@ public class SnowballAchievement : SingletonMonoBehaviour<SnowballAchievement>
         ScoreManager score = SingletonMonoBehaviour<ScoreManager>.Instance;
 
         var msg = string.Format(Lang.Instance.translate("达到{0}段位"), Lang.Instance.translate(ScoreManager.RankNames[rank - 1]));
-        var aRank5 = achievementManager.MakeNewAchievement(
+        var aRank = achievementManager.MakeNewAchievement(
             name,
             msg,
             () => score.Rank >= rank - 1
         );
-        achievements.Add(aRank5);
-        action(name, aRank5);
+        achievements.Add(aRank);
+        action(name, aRank);
         score.OnUpdateRank.Subscribe(r => {
-            aRank5.TryAchieving();
+            aRank.TryAchieving();
         });
 
-        aRank5.RegisterRatioFunc(() => (float)(score.Rank + 1) / rank);
-        aRank5.RegisterRatioTextFunc(() => $"{score.Rank + 1}/{rank}");
-        aRank5.AddListenerOnAchieved(a => {SingletonMonoBehaviour<ActivePopup>.Instance.OpenAchievePopup(a);});
+        aRank.RegisterRatioFunc(() => (float)(score.Rank + 1) / rank);
+        aRank.RegisterRatioTextFunc(() => $"{score.Rank + 1}/{rank}");
+        aRank.AddListenerOnAchieved(a => {SingletonMonoBehaviour<ActivePopup>.Instance.OpenAchievePopup(a);});
     }
 
     void addTotalKillAchievement(int count, Action<string, Achievement> action, string name)
@@ -173,20 +173,20 @@ public class SnowballAchievement : SingletonMonoBehaviour<SnowballAchievement>
         var msg = string.Format(Lang.Instance.translate("累计击杀达到{0}人"), count);
         ScoreManager score = SingletonMonoBehaviour<ScoreManager>.Instance;
 
-        var aKillTotal100 = achievementManager.MakeNewAchievement(
+        var aKillTotal = achievementManager.MakeNewAchievement(
             name,
             Lang.Instance.translate(msg),
             () => score.TotalKillCount >= count
         );
-        achievements.Add(aKillTotal100);
-        action(name, aKillTotal100);
+        achievements.Add(aKillTotal);
+        action(name, aKillTotal);
         score.OnUpdateKillPerOneGame.Subscribe(c => {
-            aKillTotal100.TryAchieving();
+            aKillTotal.TryAchieving();
         });
 
-        aKillTotal100.RegisterRatioFunc(() => (float)score.TotalKillCount / count);
-        aKillTotal100.RegisterRatioTextFunc(() => $"{score.TotalKillCount}/{count}");
-        aKillTotal100.AddListenerOnAchieved(a => {SingletonMonoBehaviour<ActivePopup>.Instance.OpenAchievePopup(a);});
+        aKillTotal.RegisterRatioFunc(() => (float)score.TotalKillCount / count);
+        aKillTotal.RegisterRatioTextFunc(() => $"{score.TotalKillCount}/{count}");
+        aKillTotal.AddListenerOnAchieved(a => {SingletonMonoBehaviour<ActivePopup>.Instance.OpenAchievePopup(a);});
 
     }
 
@@ -199,21 +199,21 @@ public class SnowballAchievement : SingletonMonoBehaviour<SnowballAchievement>
         var userData = SettingsObject<UserDataManager>.Instance;
         TournamentManager tournamentManager = SingletonMonoBehaviour<TournamentManager>.Instance;
 
-        var tournament1 = achievementManager.MakeNewAchievement(
+        var aTournament = achievementManager.MakeNewAchievement(
             name,
             Lang.Instance.translate(msg),
             () => userData.getTournamentTimes() >= count
         );
-        achievements.Add(tournament1);
-        action(name, tournament1);
+        achievements.Add(aTournament);
+        action(name, aTournament);
         StateManager.Init.OnEnd.Subscribe(_ => {
-            tournament1.TryAchieving();
+            aTournament.TryAchieving();
         });
-        tournamentManager.onReceiveBonusEvent += () => { tournament1.TryAchieving(); };
+        tournamentManager.onReceiveBonusEvent += () => { aTournament.TryAchieving(); };
 
-        tournament1.RegisterRatioFunc(() => (float)userData.getTournamentTimes() / count);
-        tournament1.RegisterRatioTextFunc(() => $"{userData.getTournamentTimes()}/{count}");
-        tournament1.AddListenerOnAchieved(a => {SingletonMonoBehaviour<ActivePopup>.Instance.OpenAchievePopup(a);});
+        aTournament.RegisterRatioFunc(() => (float)userData.getTournamentTimes() / count);
+        aTournament.RegisterRatioTextFunc(() => $"{userData.getTournamentTimes()}/{count}");
+        aTournament.AddListenerOnAchieved(a => {SingletonMonoBehaviour<ActivePopup>.Instance.OpenAchievePopup(a);});
     }
 
     void addWinTimesAchievement(int count, Action<string, Achievement> action, string name)
