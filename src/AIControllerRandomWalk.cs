@@ -54,8 +54,6 @@ public class AIControllerRandomWalk {
 
         var checkPos = input.transform.position + Vector3.up * 0.5f + dir * 2;
 
-        var fromPos = checkPos + Vector3.down;
-
         RaycastHit hit;
 
         var frontOutside = Physics.Raycast(checkPos + dir * 3, Vector3.down, out hit, 1f, layerMask);

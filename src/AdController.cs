@@ -51,7 +51,6 @@ public class AdController : SingletonMonoBehaviour<AdController>
 
         if (showInter)
         {
-            String id = AdManager.FULLSCREEN_AD_ID;
             if(SettingsObject<AdManager>.Instance.canShowFullScreenAd()){
                 SettingsObject<AdManager>.Instance.ShowInterstitialWithKey(new AdShowListener() {
                     onCloseListener = (codeId) =>
@@ -82,7 +81,6 @@ public class AdController : SingletonMonoBehaviour<AdController>
         }
 
         this.ShowReward = false;
-        String id = AdManager.FULLSCREEN_AD_ID;
         if (SettingsObject<AdManager>.Instance.canShowFullScreenAd()) {
             SettingsObject<AdManager>.Instance.ShowInterstitialWithKey(new AdShowListener()
             {

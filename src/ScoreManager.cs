@@ -168,8 +168,6 @@ public class ScoreManager : SingletonMonoBehaviour<ScoreManager>
                 RPTopCount.Value++;
             }
             SaveScore();
-
-            var playTime = Time.unscaledTime - GameStartTime;
         });
 
         StateManager.Back.OnStart.Subscribe(_ =>

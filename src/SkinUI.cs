@@ -67,7 +67,7 @@ public class SkinUI : SingletonMonoBehaviour<SkinUI>
 
             var prefab = Instantiate(SkinSelectButtonPrefab, SkinSelectorBase);
             prefab.gameObject.SetActive(true);
-            prefab.localPosition = new Vector3(offset + length/2 + num * 380, 0, 1.398183f);
+            prefab.localPosition = new Vector3(offset + length/2 + num * length, 0, 1.398183f);
 
             skinModelObj = Instantiate(
                 ((SkinData)skin.Obj).SkinPrefab, prefab);

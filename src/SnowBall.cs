@@ -210,10 +210,9 @@ public class SnowBall : MonoBehaviour
 
         SingletonMonoBehaviour<PoolManager>.Instance.snowballPool.Return(this);
 
-        var o = owner;
-        if(o != null)
+        if(owner != null)
         {
-            o.OnDestroyOwnsBall(this);
+            owner.OnDestroyOwnsBall(this);
         }
 
         owner = null;
@@ -237,10 +236,9 @@ public class SnowBall : MonoBehaviour
 
         AccelDirection = Vector3.Reflect(AccelDirection, collision.contacts[0].normal);
 
-        var o = owner;
-        if(o != null)
+        if(owner != null)
         {
-            o.OnDestroyOwnsBall(this);
+            owner.OnDestroyOwnsBall(this);
         }
         HolderAnchor = null;
 
