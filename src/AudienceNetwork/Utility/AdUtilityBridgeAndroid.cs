@@ -1,6 +1,6 @@
 /*
- * The bridge AdUtilityBridge picks on every platform but the macOS editor. It reports the screen's
- * own size as the device size and keeps the base class's view metrics.
+ * The bridge AdUtilityBridge picks on Android. It reports the screen's own size as the device size
+ * and keeps the base class's view metrics.
  */
 using UnityEngine;
 
