@@ -120,11 +120,11 @@ namespace BeltaRix.ui
                 Destroy(modelContainer.GetChild(0).gameObject);
             }
 
-            Component model1 = Instantiate(model, modelContainer, false);
+            Component modelInstance = Instantiate(model, modelContainer, false);
 
-            model1.transform.localScale = new Vector3(scale, scale, scale);
-            model1.transform.localPosition = Vector3.zero;
-            model1.transform.localRotation = Quaternion.identity;
+            modelInstance.transform.localScale = new Vector3(scale, scale, scale);
+            modelInstance.transform.localPosition = Vector3.zero;
+            modelInstance.transform.localRotation = Quaternion.identity;
             yield break;
         }
     }

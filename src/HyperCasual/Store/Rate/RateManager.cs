@@ -27,7 +27,7 @@ namespace HyperCasual.Store.Rate
 
 #region On Android Settings
 
-        [Header("Android")] [SerializeField] private string emailAdress = "hc+demo@mail.example";
+        [Header("Android")] [SerializeField] private string emailAdress = DefaultEmailAdress;
         
 #endregion
         
@@ -87,8 +87,7 @@ namespace HyperCasual.Store.Rate
             {
                 // DateTime.MinValue makes any configured interval count as already elapsed, so a
                 // fresh record gets the dialog on its first check.
-                var changedStateDateTime = DateTime.MinValue;
-                this.changedStateDateTime = changedStateDateTime.ToString(CultureInfo.InvariantCulture);
+                this.changedStateDateTime = DateTime.MinValue.ToString(CultureInfo.InvariantCulture);
             }
             
             public bool IsAfterFromRateAction(UnityTimeSpan interval)
@@ -189,9 +188,9 @@ namespace HyperCasual.Store.Rate
             // Scores 1–3 open the feedback mail, and scores 4 and 5 open the review page.
             if(score < 4)
             {
-                var url = $"{Application.productName}({Application.version}) Feedback";
+                var subject = $"{Application.productName}({Application.version}) Feedback";
                 var body = "Please tell us what you didn't like: ";
-                OpenMailer(url, body);
+                OpenMailer(subject, body);
             }
             else
             {
