@@ -21,7 +21,7 @@ namespace BeltaRix
 
         public static DateTime ConvertTimeMillis(long timeInMillis)
         {
-            return new DateTime(1970, 1, 1).AddMilliseconds(timeInMillis);
+            return Jan1st1970.AddMilliseconds(timeInMillis);
         }
 
 
@@ -44,8 +44,7 @@ namespace BeltaRix
                 dateTime = ConvertTimeMillis(timeInMillis);
             }
 
-            var zeroTime = (long) (dateTime.Date - Jan1st1970).TotalMilliseconds;
-            return zeroTime;
+            return (long) (dateTime.Date - Jan1st1970).TotalMilliseconds;
         }
 
         public static string formatLeftTime(long leftTime)

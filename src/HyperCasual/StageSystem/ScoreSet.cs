@@ -607,7 +607,7 @@ namespace HyperCasual.StageSystem
         /// スコアが低いほどスコアが良い形式のインスタンスを生成します。
         /// </summary>
         /// <returns>The low preint.</returns>
-        public static StageScoreManager CreateLowerIsBetter(string name = "Normal")
+        public static StageScoreManager CreateLowerIsBetter(string name = StageScoreManager.DefaultKey)
         {
             // Flips the comparison so a smaller new score replaces the best.
             return new StageScoreManager(name, (pre, next) => pre > next, KeyValueStore.Repo);
@@ -641,7 +641,7 @@ namespace HyperCasual.StageSystem
         /// ユーザデータ等と連携しないスコアマネージャを作成します
         /// </summary>
         /// <returns>The for no coorperation.</returns>
-        public static StageScoreManager CreateForNoCoorperation(string name = "Normal")
+        public static StageScoreManager CreateForNoCoorperation(string name = StageScoreManager.DefaultKey)
         {
             // The object initializer turns both links off after the constructor has set them on,
             // so Fail and Success skip the UserDataManager updates.

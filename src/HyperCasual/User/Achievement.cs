@@ -92,7 +92,6 @@ namespace HyperCasual.User
 
 		public override bool IsCompleted(int value, string key)
 		{
-			var type = this.type;
 			switch (type)
 			{
 			case AchievementType.BestExtensionParam:

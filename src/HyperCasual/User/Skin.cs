@@ -37,8 +37,7 @@ namespace HyperCasual.User
 		public static string GetPart(string name)
 		{
 			// Returns the text before the first '/', which is the part of a full name.
-			string[] sp = name.Split('/');
-			return sp[0];
+			return name.Split('/')[0];
 		}
 
 		public string GetAchievementText()
